@@ -482,7 +482,7 @@ namespace ToolsOptionsPageCS
             string[] temp;
             string name;
             char[] chSlash = new char[1];
-            chSlash[0] = '\\';
+            chSlash[0] = Path.DirectorySeparatorChar;
 
             // Only *.cht files in the top directory are listed. The new array from GetFiles
             // replaces the 256-slot one.
@@ -491,8 +491,8 @@ namespace ToolsOptionsPageCS
 
             foreach (string f in tFileNames)
             {
-                // Keeps the last backslash-separated segment, e.g. "C:\T\class.cht" becomes
-                // "class.cht".
+                // Keeps the last segment separated by the platform's directory separator, e.g.
+                // "C:\T\class.cht" becomes "class.cht".
                 temp = f.Split(chSlash);
                 name = "";
                 foreach (string s in temp)
