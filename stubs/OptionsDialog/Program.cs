@@ -1,7 +1,6 @@
 // Stands in for Visual Studio's Tools > Options dialog: it creates the page, calls OnAfterCreated
 // with the DTE object before showing it, and OnOK, OnCancel or OnHelp from its buttons.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using ToolsOptionsPageCS;
