@@ -27,6 +27,10 @@ namespace ToolsOptionsPageCS
         private static string[] TemplateFileNames = new String[8];
         private static bool bVS2008;
         /// <summary>
+        /// The directory for which NEW last set every block to not assigned.
+        /// </summary>
+        private static string ClearedTemplateDir;
+        /// <summary>
         /// Cleared only in OnAfterCreated. Once a write has failed, every later
         /// AccessRegistry(true) skips the string values.
         /// </summary>
@@ -411,6 +415,7 @@ namespace ToolsOptionsPageCS
             // Assumes the add-in key already exists under the current user for the detected
             // version. If ConfigOptions is absent, 0 is returned, which clears every option.
             nVal = (int) DTEKey.GetValue("ConfigOptions", 0);
+            DTEKey.Close();
 
             return nVal;
         }
@@ -427,6 +432,7 @@ namespace ToolsOptionsPageCS
                     DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", true);
                 // Stored as a DWord so GetValueFromRegistry can cast it back to int.
                 DTEKey.SetValue("ConfigOptions", value, RegistryValueKind.DWord);
+                DTEKey.Close();
             }
 
             catch (Exception e)
@@ -447,7 +453,8 @@ namespace ToolsOptionsPageCS
                 DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\9.0\\Addins\\CommentHelper.Connect", false);
             else
                 DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", false);
-            val = (string) DTEKey.GetValue(_subKey, 0);
+            val = (string) DTEKey.GetValue(_subKey, "");
+            DTEKey.Close();
 
             return val;
         }
@@ -463,6 +470,7 @@ namespace ToolsOptionsPageCS
                 else
                     DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", true);
                 DTEKey.SetValue(_subKey, _value, RegistryValueKind.String);
+                DTEKey.Close();
             }
 
             catch (Exception e)
@@ -485,8 +493,8 @@ namespace ToolsOptionsPageCS
             chSlash[0] = Path.DirectorySeparatorChar;
 
             // Only *.cht files in the top directory are listed. The new array from GetFiles
-            // replaces the 256-slot one.
-            tFileNames = Directory.GetFiles(TemplateFileNames[0], "*.cht");
+            // replaces the 256-slot one; a directory that is gone lists nothing.
+            tFileNames = Directory.Exists(TemplateFileNames[0]) ? Directory.GetFiles(TemplateFileNames[0], "*.cht") : new String[0];
             lstTemplateFiles.Items.Clear();
 
             foreach (string f in tFileNames)
@@ -559,6 +567,7 @@ namespace ToolsOptionsPageCS
             bVS2008 = root.Contains("9.0");  // current is "8.0" or "9.0" for VS-2008.
 
             bRegFailure = false;
+            ClearedTemplateDir = null;
 
             AccessRegistry(false);
 
@@ -688,14 +697,15 @@ namespace ToolsOptionsPageCS
             // The button toggles the list. A second press closes it without assigning anything.
             lstTemplateFiles.Enabled = !lstTemplateFiles.Enabled;
 
-            // first time in enable list set template options to not assigned.
-            if (lstTemplateFiles.Enabled && !(TemplateFileNames[0].Equals(GetStringFromRegistry("TemplateDir")))) // if dir doesn't match registry,
+            // first time in enable list for a directory set template options to not assigned.
+            if (lstTemplateFiles.Enabled && !TemplateFileNames[0].Equals(ClearedTemplateDir) && !(TemplateFileNames[0].Equals(GetStringFromRegistry("TemplateDir")))) // if dir doesn't match registry,
             {                                                                                               // a full list has to be encoded.
                 for (int i = 1; i < 8; i++)
                 {
                     TemplateFileNames[i] = "<not assigned>";
                 }
                 txtTemplateFileName.Text = "<not assigned>";
+                ClearedTemplateDir = TemplateFileNames[0];
             }
 
         }

@@ -11,7 +11,9 @@ namespace ToolsOptionsPageCS.Tests
 {
     /// <summary>
     /// Opens the real page through the stand-in's DTE object. Mono keeps a key's values apart for
-    /// each spelling of its path, so the values are written through the page's own spelling.
+    /// each spelling of its path, so the values are written through the page's own spelling. Once
+    /// the page closes its key, Mono's other open handles to it read nothing, so the key is opened
+    /// again after each step of the page.
     /// </summary>
     public class OptionsPageTests : IDisposable
     {
@@ -142,23 +144,45 @@ namespace ToolsOptionsPageCS.Tests
         [Fact]
         public void NewAfterDirectoryChangeUnassignsAllBlocks()
         {
-            RegistryKey key = WriteKey("9.0", 0);
+            WriteKey("9.0", 0);
             OptionsPage page = Open(Root9);
-            key.SetValue("TemplateDir", Path.GetTempPath());
+            AddinKey("9.0").SetValue("TemplateDir", Path.GetTempPath());
 
             Find<Button>(page, "btnAssignNew").PerformClick();
             Assert.Equal("<not assigned>", Find<TextBox>(page, "txtTemplateFileName").Text);
+            // A second NEW for another block keeps the first assignment.
+            ListBox list = Find<ListBox>(page, "lstTemplateFiles");
+            list.SelectedIndex = list.Items.IndexOf("a.cht");
+            Raise(list, "OnDoubleClick");
+            Find<RadioButton>(page, "optClass").Checked = true;
+            Find<Button>(page, "btnAssignNew").PerformClick();
+            list.SelectedIndex = list.Items.IndexOf("b.cht");
+            Raise(list, "OnDoubleClick");
             page.OnOK();
 
+            RegistryKey key = AddinKey("9.0");
             Assert.Equal(templateDir, key.GetValue("TemplateDir"));
             foreach (string block in BlockNames)
-                Assert.Equal("<not assigned>", key.GetValue(block + "CommentName"));
+                Assert.Equal(block == "File" ? "a.cht" : block == "Class" ? "b.cht" : "<not assigned>", key.GetValue(block + "CommentName"));
+        }
+
+        [Fact]
+        public void OpenWithoutNameOrDirectoryShowsEmpty()
+        {
+            RegistryKey key = WriteKey("9.0", 0);
+            key.DeleteValue("FileCommentName");
+            key.SetValue("TemplateDir", Path.Combine(templateDir, "gone"));
+
+            OptionsPage page = Open(Root9);
+
+            Assert.Equal(0, Find<ListBox>(page, "lstTemplateFiles").Items.Count);
+            Assert.Equal("", Find<TextBox>(page, "txtTemplateFileName").Text);
         }
 
         [Fact]
         public void OkWritesMaskFromControls()
         {
-            RegistryKey key = WriteKey("9.0", 1 | 2 | 64);
+            WriteKey("9.0", 1 | 2 | 64);
             OptionsPage page = Open(Root9);
 
             Find<CheckBox>(page, "chkSmartInsert").Checked = false;
@@ -166,19 +190,20 @@ namespace ToolsOptionsPageCS.Tests
             Find<ComboBox>(page, "cmbLogFile").SelectedItem = "Errors";
             page.OnOK();
 
-            Assert.Equal(8 | 256, key.GetValue("ConfigOptions"));
+            Assert.Equal(8 | 256, AddinKey("9.0").GetValue("ConfigOptions"));
         }
 
         [Fact]
         public void PropertiesObjectReadsAndWritesKey()
         {
-            RegistryKey key = WriteKey("9.0", 0);
+            WriteKey("9.0", 0);
             object properties = null;
             Open(Root9).GetProperties(ref properties);
             OptionPageProperties options = (OptionPageProperties) properties;
 
             options.CHConfigOptions = 33;
             options.FileTemplateName = "b.cht";
+            RegistryKey key = AddinKey("9.0");
             Assert.Equal(33, key.GetValue("ConfigOptions"));
             Assert.Equal("b.cht", key.GetValue("FileCommentName"));
 
