@@ -409,9 +409,9 @@ namespace ToolsOptionsPageCS
             int nVal;
 
             if ( bVS2008 )
-                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\9.0\\Addins\\CommentHelper.Connect", false);
+                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", false);
             else
-                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", false);
+                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", false);
             // Assumes the add-in key already exists under the current user for the detected
             // version. If ConfigOptions is absent, 0 is returned, which clears every option.
             nVal = (int) DTEKey.GetValue("ConfigOptions", 0);
@@ -427,9 +427,9 @@ namespace ToolsOptionsPageCS
             try
             {
                 if (bVS2008)
-                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\9.0\\Addins\\CommentHelper.Connect", true);
+                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", true);
                 else
-                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", true);
+                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", true);
                 // Stored as a DWord so GetValueFromRegistry can cast it back to int.
                 DTEKey.SetValue("ConfigOptions", value, RegistryValueKind.DWord);
                 DTEKey.Close();
@@ -450,9 +450,9 @@ namespace ToolsOptionsPageCS
             string val;
 
             if (bVS2008)
-                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\9.0\\Addins\\CommentHelper.Connect", false);
+                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", false);
             else
-                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", false);
+                DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", false);
             val = (string) DTEKey.GetValue(_subKey, "");
             DTEKey.Close();
 
@@ -466,9 +466,9 @@ namespace ToolsOptionsPageCS
             try
             {
                 if (bVS2008)
-                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\9.0\\Addins\\CommentHelper.Connect", true);
+                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", true);
                 else
-                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\8.0\\Addins\\CommentHelper.Connect", true);
+                    DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", true);
                 DTEKey.SetValue(_subKey, _value, RegistryValueKind.String);
                 DTEKey.Close();
             }

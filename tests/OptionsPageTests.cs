@@ -41,7 +41,7 @@ namespace ToolsOptionsPageCS.Tests
 
         static RegistryKey AddinKey(string version)
         {
-            return Registry.CurrentUser.CreateSubKey(@"SOFTWARE\\Microsoft\\VisualStudio\\" + version + @"\\Addins\\CommentHelper.Connect");
+            return Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\VisualStudio\" + version + @"\Addins\CommentHelper.Connect");
         }
 
         /// <summary>
