@@ -486,14 +486,14 @@ namespace ToolsOptionsPageCS
         /// </summary>
         public void FillTemplateList()
         {
-            string[] tFileNames = new String[256];
+            string[] tFileNames;
             string[] temp;
             string name;
             char[] chSlash = new char[1];
             chSlash[0] = Path.DirectorySeparatorChar;
 
-            // Only *.cht files in the top directory are listed. The new array from GetFiles
-            // replaces the 256-slot one; a directory that is gone lists nothing.
+            // Only *.cht files in the top directory are listed; a directory that is gone lists
+            // nothing.
             tFileNames = Directory.Exists(TemplateFileNames[0]) ? Directory.GetFiles(TemplateFileNames[0], "*.cht") : new String[0];
             lstTemplateFiles.Items.Clear();
 
