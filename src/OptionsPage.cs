@@ -444,7 +444,7 @@ namespace ToolsOptionsPageCS
         }
 
 
-        public static string GetStringFromRegistry(string _subKey)
+        public static string GetStringFromRegistry(string _valueName)
         {
             RegistryKey DTEKey;
             string val;
@@ -453,13 +453,13 @@ namespace ToolsOptionsPageCS
                 DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", false);
             else
                 DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", false);
-            val = (string) DTEKey.GetValue(_subKey, "");
+            val = (string) DTEKey.GetValue(_valueName, "");
             DTEKey.Close();
 
             return val;
         }
 
-        public static void SetStringToRegistry(string _subKey, string _value)
+        public static void SetStringToRegistry(string _valueName, string _value)
         {
             RegistryKey DTEKey;
 
@@ -469,7 +469,7 @@ namespace ToolsOptionsPageCS
                     DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\9.0\Addins\CommentHelper.Connect", true);
                 else
                     DTEKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Microsoft\VisualStudio\8.0\Addins\CommentHelper.Connect", true);
-                DTEKey.SetValue(_subKey, _value, RegistryValueKind.String);
+                DTEKey.SetValue(_valueName, _value, RegistryValueKind.String);
                 DTEKey.Close();
             }
 
